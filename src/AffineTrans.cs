@@ -22,7 +22,7 @@ namespace SolmeLix
         private double[] a = new double[5];
         public AffineTrans()
         { 
-
+            TwoChange = true;
         }
         /// <summary>
         /// Second-order fit with no constant term: xp = a0*x + a1*y + a2*x² + a3*x*y + a4*y².

@@ -50,10 +50,12 @@ namespace SolmeLix.Tests
         [Theory]
         [InlineData(0)]
         [InlineData(2)]
-        public void SecondOrderModelReproducesTheMap(int mode)
+        [InlineData(null)]
+        public void SecondOrderModelReproducesTheMap(int? mode)
         {
             AffineTrans t = new AffineTrans();
-            t.SetMode(mode);
+            if (mode.HasValue)
+                t.SetMode(mode.Value);
             Assert.True(Fit(t, new double[] { 0, 1, 0, 1, 2, 3 }, new double[] { 0, 0, 1, 1, 2, 1 }, SecondX, SecondY));
             double xp, yp;
             t.DCoordinateChange(1.5, 0.5, out xp, out yp);
