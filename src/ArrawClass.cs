@@ -16,19 +16,18 @@ namespace SolmeLix
             if (Math.Abs(x2 - x1) < 0.0001)//x1=x2
             {
                 angle = Math.PI / 2;
-                // For a vertical segment PI/2 becomes 3PI/2 here. The x2 - x1 < 0 test below can
-                // still add PI when the tiny dx is negative.
+                // For a vertical segment PI/2 becomes 3PI/2 here.
                 if (y2 - y1 < 0)
                     angle = angle + Math.PI;
             }
             else
             {
                 angle = Math.Atan((y2 - y1) / (x2 - x1));
+                // Atan only covers -PI/2..PI/2, so when dx < 0 the angle moves by PI into the correct
+                // quadrant.
+                if (x2 - x1 < 0)
+                    angle = angle + Math.PI;
             }
-            // Atan only covers -PI/2..PI/2, so when dx < 0 the angle moves by PI into the correct
-            // quadrant.
-            if (x2 - x1 < 0)
-                angle = angle + Math.PI;
             if (angle < 0)
                 angle = angle + 2 * Math.PI;
             if (angle > 2 * Math.PI)
