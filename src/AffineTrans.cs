@@ -130,9 +130,7 @@ namespace SolmeLix
             for (k = 0; k <= (n - 2); k++)
             {
                 p = 0.0;
-                // The row search stops before row n-1, so the last row is never chosen as a pivot
-                // row.
-                for (j = k; j < n - 1; j++)
+                for (j = k; j <= n - 1; j++)
                     for (l = k; l <= n - 1; l++)
                     {
                         q = Math.Abs(a[j][l]);
@@ -369,7 +367,7 @@ namespace SolmeLix
             for (k = 0; k <= (n - 2); k++)
             {
                 p = 0.0;
-                for (j = k; j < n - 1; j++)
+                for (j = k; j <= n - 1; j++)
                     for (l = k; l <= n - 1; l++)
                     {
                         q = Math.Abs(a[j][l]);
