@@ -121,7 +121,6 @@ namespace SolmeLix
             // Only x[0..4] are cleared, which covers n=5 and no more.
             for (j = 0; j <= 4; j++)
                 x[j] = 0.0;
-            int id, jd;
             double p, q;
             // m[k] records the column swapped into position k, so the unknowns can be put back in
             // order at the end.
@@ -150,10 +149,6 @@ namespace SolmeLix
                     if (m[k] != k)
                         for (j = 0; j <= n - 1; j++)
                             {
-                                // id and jd are computed but never used; they are flat-index
-                                // leftovers.
-                                id = j * n + k;
-                                jd = j * n + m[k];
                                 q = a[j][k];
                                 a[j][k] = a[j][m[k]];
                                 a[j][m[k]] = q;
@@ -162,8 +157,6 @@ namespace SolmeLix
                     if (ne != k)
                         for (l = k; l <= n - 1; l++)
                         {
-                            id = k * n + l;
-                            jd = ne * n + l;
                             q = a[k][l];
                             a[k][l] = a[ne][l];
                             a[ne][l] = q;
@@ -183,7 +176,6 @@ namespace SolmeLix
                 p = a[k][k];
                 for (l = k + 1; l <= n - 1; l++)
                 {
-                    id = k * n + l;
                     a[k][l] = a[k][l] / p;
                 }
                 b[k] = b[k] / p;
@@ -191,7 +183,6 @@ namespace SolmeLix
                 {
                     for (l = k + 1; l <= n - 1; l++)
                     {
-                        id = j * n + l;
                         a[j][l] = a[j][l] - a[j][k] * a[k][l];
                     }
                     b[j] = b[j] - a[j][k] * b[k];
@@ -360,7 +351,6 @@ namespace SolmeLix
             int ne = 0;
             for (j = 0; j <= 2; j++)
                 x[j] = 0.0;
-            int id, jd;
             double p, q;
             int[] m = new int[n];
             i = 1;
@@ -385,8 +375,6 @@ namespace SolmeLix
                     if (m[k] != k)
                         for (j = 0; j <= n - 1; j++)
                         {
-                            id = j * n + k;
-                            jd = j * n + m[k];
                             q = a[j][k];
                             a[j][k] = a[j][m[k]];
                             a[j][m[k]] = q;
@@ -395,8 +383,6 @@ namespace SolmeLix
                     if (ne != k)
                         for (l = k; l <= n - 1; l++)
                         {
-                            id = k * n + l;
-                            jd = ne * n + l;
                             q = a[k][l];
                             a[k][l] = a[ne][l];
                             a[ne][l] = q;
@@ -413,7 +399,6 @@ namespace SolmeLix
                 p = a[k][k];
                 for (l = k + 1; l <= n - 1; l++)
                 {
-                    id = k * n + l;
                     a[k][l] = a[k][l] / p;
                 }
                 b[k] = b[k] / p;
@@ -421,7 +406,6 @@ namespace SolmeLix
                 {
                     for (l = k + 1; l <= n - 1; l++)
                     {
-                        id = j * n + l;
                         a[j][l] = a[j][l] - a[j][k] * a[k][l];
                     }
                     b[j] = b[j] - a[j][k] * b[k];
