@@ -220,8 +220,7 @@ namespace SolmeLix
             }
         }
         /// <summary>
-        /// Basis term SI for the second-order model: x, y, x², xy, y². The assignments inside the
-        /// returns only change local copies.
+        /// Basis term SI for the second-order model: x, y, x², xy, y².
         /// </summary>
         private double SelectFunction(int SI, double x, double y)
         {
@@ -232,11 +231,11 @@ namespace SolmeLix
                 case 1:
                     return y;
                 case 2:
-                    return (x = x * x);
+                    return x * x;
                 case 3:
-                    return (x = x * y);
+                    return x * y;
                 case 4:
-                    return (y = y * y);
+                    return y * y;
                 default:
                     return 0;
             }
